@@ -1,0 +1,17 @@
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class BackButton : MonoBehaviour {
+
+	public GameObject toDestroy;
+
+	void Awake() {
+		DestroyImmediate(toDestroy);
+	}
+
+	public void Back() {
+		// Loads the scene one build index before the active one, so this relies on the build
+		// order; at index 0 the index would be -1.
+		SceneManager.LoadScene(SceneManager.GetActiveScene().buildIndex - 1);
+	}
+}
