@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MusicHolder : MonoBehaviour {
+
+	public AudioSource music;
+}

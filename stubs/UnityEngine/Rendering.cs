@@ -1,0 +1,149 @@
+// Stand-in for the Unity engine (not Unity's code): camera, renderers, materials, textures, sprites,
+// particle systems and animators, as plain values (nothing is drawn).
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+	public class Camera : Behaviour
+	{
+		public float orthographicSize = 5;
+		public Color backgroundColor;
+
+		/// <summary>The enabled camera on the first active object tagged "MainCamera".</summary>
+		public static Camera main
+		{
+			get
+			{
+				foreach (var g in Engine.Tagged("MainCamera"))
+					if (g.scene && !g.destroyed && g.activeInHierarchy)
+					{
+						var c = g.GetComponent<Camera>();
+						if (c is object && c.enabled) return c;
+					}
+				return null;
+			}
+		}
+
+		public int pixelWidth => Screen.width;
+		public int pixelHeight => Screen.height;
+
+		/// <summary>Orthographic: pixels to world units around the camera's position (rotation ignored).</summary>
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			Vector3 c = transform.position;
+			float aspect = (float)pixelWidth / pixelHeight;
+			return new Vector3(c.x + (position.x / pixelWidth - 0.5f) * 2 * orthographicSize * aspect,
+				c.y + (position.y / pixelHeight - 0.5f) * 2 * orthographicSize, c.z + position.z);
+		}
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public string sortingLayerName = "Default";
+		public int sortingOrder;
+		Material shared;
+		bool own;
+
+		public Material sharedMaterial
+		{
+			get => shared ??= new Material();
+			set { shared = value; own = false; }
+		}
+
+		/// <summary>This renderer's own material: a copy of the shared one, made on first use.</summary>
+		public Material material
+		{
+			get
+			{
+				if (!own) { shared = new Material(sharedMaterial); own = true; }
+				return shared;
+			}
+			set { shared = value; own = true; }
+		}
+
+		internal override void Copied() => own = false;
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+	}
+
+	public class TrailRenderer : Renderer
+	{
+		public float time = 5;
+	}
+
+	/// <summary>Added with every ParticleSystem.</summary>
+	public class ParticleSystemRenderer : Renderer
+	{
+	}
+
+	public class ParticleSystem : Component
+	{
+		bool playing;
+		public bool isPlaying => playing;
+		public void Play() => playing = true;
+		public void Stop() => playing = false;
+	}
+
+	public class Material : Object
+	{
+		public Texture mainTexture;
+		readonly Dictionary<string, Vector4> vectors = new Dictionary<string, Vector4>();
+
+		internal Material() => name = "Material";
+		public Material(Material source)
+		{
+			name = source.name;
+			mainTexture = source.mainTexture;
+			vectors = new Dictionary<string, Vector4>(source.vectors);
+		}
+
+		public void SetVector(string name, Vector4 value) => vectors[name] = value;
+		public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : default;
+	}
+
+	public class Texture : Object
+	{
+		public int width { get; protected set; }
+		public int height { get; protected set; }
+	}
+
+	/// <summary>Blank placeholder art: every pixel is Color32(0, 0, 0, 0).</summary>
+	public class Texture2D : Texture
+	{
+		public Texture2D(int width, int height)
+		{
+			this.width = width;
+			this.height = height;
+		}
+
+		public Color32[] GetPixels32() => new Color32[width * height];
+	}
+
+	/// <summary>Blank placeholder art.</summary>
+	public class Sprite : Object
+	{
+		public static Sprite Create() => new Sprite();
+	}
+
+	/// <summary>Keeps the parameters it is given; plays nothing.</summary>
+	public class Animator : Behaviour
+	{
+		Dictionary<string, object> values = new Dictionary<string, object>();
+
+		public void SetInteger(string name, int value) => values[name] = value;
+		public int GetInteger(string name) => values.TryGetValue(name, out var v) && v is int i ? i : 0;
+		public void SetFloat(string name, float value) => values[name] = value;
+		public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0;
+		public void SetBool(string name, bool value) => values[name] = value;
+		public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
+		public void SetTrigger(string name) => values[name] = true;
+		public void ResetTrigger(string name) => values[name] = false;
+
+		internal override void Copied() => values = new Dictionary<string, object>(values);
+	}
+}
