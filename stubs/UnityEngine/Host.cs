@@ -283,8 +283,8 @@ namespace UnityEngine
 		{
 			Time.Begin(dt);
 			Input.Begin();
-			Mouse();
 			RunStarts();
+			Mouse();
 			if (Time.timeScale > 0)
 			{
 				fixedTime += Time.deltaTime;

@@ -91,7 +91,8 @@ namespace UnityEngine
 		{
 			var bodies = Engine.bodies.Where(Live).ToList();
 			var joints = Engine.joints.Where(j => Live(j) && j.enabled && j.connectedBody is object && Live(j.connectedBody)).ToList();
-			var held = new HashSet<Rigidbody2D>(joints.Select(j => j.connectedBody), ReferenceEqualityComparer.Instance);
+			// Bodies on a hinge are placed by it; a body on a slider alone moves, then goes onto the slider's line.
+			var held = new HashSet<Rigidbody2D>(joints.OfType<HingeJoint2D>().Select(j => j.connectedBody), ReferenceEqualityComparer.Instance);
 			var before = new Dictionary<Rigidbody2D, Vector3>(ReferenceEqualityComparer.Instance);
 			foreach (var b in bodies)
 			{
@@ -100,7 +101,7 @@ namespace UnityEngine
 				b.velocity *= Math.Max(0, 1 - b.drag * h);
 				b.transform.position += (Vector3)(b.velocity * h);
 			}
-			var moved = new HashSet<Rigidbody2D>(held, ReferenceEqualityComparer.Instance);
+			var moved = new HashSet<Rigidbody2D>(joints.Select(j => j.connectedBody), ReferenceEqualityComparer.Instance);
 			foreach (var j in joints.OfType<HingeJoint2D>())
 			{
 				var a = Own(j);
