@@ -57,7 +57,7 @@ public class CameraMenu : MonoBehaviour {
         }
         else if (Input.GetMouseButton(0) || Input.touchCount > 0)
         {
-            // do nothing
+            MouseMove(Input.touchCount > 0 ? (Vector3)Input.GetTouch(0).position : Input.mousePosition);
         }
         else
         {

@@ -22,13 +22,13 @@ public class CameraTrailer : MonoBehaviour
 	    pos=transform.position;
 	    wantedPos=pos;
 
-        // Once the game is won, the train's max speed becomes 12 and the won clip is assigned but
-        // not started here.
+        // Once the game is won, the train's max speed becomes 12 and the won clip plays.
         Logic l=GameObject.FindGameObjectWithTag("Logic").GetComponent<Logic>();
         if (l.gameWon)
         {
             train.maxSpeed=12;
             source.clip=beatenClip;
+            source.Play();
         }
     }
 

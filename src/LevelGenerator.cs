@@ -33,6 +33,7 @@ public class LevelGenerator : MonoBehaviour {
 		lastPreset = GameObject.FindGameObjectWithTag ("Start").GetComponent<RailPreset> ();
 		l = GameObject.FindGameObjectWithTag ("Logic").GetComponent<Logic> ();
 		back = GameObject.FindGameObjectWithTag ("Background").GetComponent<BackgroundGenerator> ();
+		back.Init ();
 	}
 
 	// Update is called once per frame

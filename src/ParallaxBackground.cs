@@ -20,7 +20,7 @@ public class ParallaxBackground : MonoBehaviour {
 	
 	void Update () {
 		// Averages both control states into one push value.
-		float push = (Control.frontState+Control.backState)/2;
+		float push = (Control.frontState+Control.backState)/2f;
 		
 		controlDeltaY = Mathf.Lerp(controlDeltaY, push, Time.deltaTime*5);
 

@@ -66,6 +66,10 @@ public class SocialPlatforms : MonoBehaviour
             {
             case 0:
                 Social.ShowAchievementsUI(); break;
+            case 1:
+            case 2:
+            case 3:
+                Social.ShowLeaderboardUI(); break;
             }
         }
 		
@@ -171,6 +175,9 @@ public class SocialPlatforms : MonoBehaviour
     /// </param>
     public void UnlockAchievement(int train,int world, float howMuch)
     {
+        string[] ids={ACHIEVEMENT_ALL_GOLDS,ACHIEVEMENT_1_1,ACHIEVEMENT_1_2,ACHIEVEMENT_1_3,ACHIEVEMENT_1_4,ACHIEVEMENT_2_1,
+            ACHIEVEMENT_2_2,ACHIEVEMENT_2_3,ACHIEVEMENT_2_4,ACHIEVEMENT_3_1,ACHIEVEMENT_3_2,ACHIEVEMENT_3_3};
+        Social.ReportProgress(ids[train*4+world],howMuch, (b) => AchievementReportHandler(b));
     }
 
     /// <summary>
