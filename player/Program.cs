@@ -43,6 +43,7 @@ public static class Program
 				Input.SetKey (k, true);
 				Host.Frame (Dt);
 				Input.SetKey (k, false);
+				Host.Frame (Dt);
 				break;
 			case "click":
 				Host.MouseDown (Need (arg));

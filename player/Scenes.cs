@@ -22,7 +22,7 @@ public static class Scenes
 	/// <summary>
 	/// Background columns; the Start piece ends at this x so the tiles line up with the track.
 	/// </summary>
-	public const int SizeX = 40;
+	public const int SizeX = 56;
 
 	public static void Register ()
 	{
@@ -329,9 +329,9 @@ public static class Scenes
 		r.sounds.SetFloat ("MasterVolume", -5);
 		Obj ("BackButton", control).AddComponent<BackButton> ().toDestroy = Obj ("EditorGrid");
 
-		float[] depth = { 1, 0.75f, 0.5f, 0.25f };
-		for (int i = 0; i < depth.Length; i++)
-			Obj ("parallax" + i).AddComponent<ParallaxBackground> ().parallax = new Vector2 (depth[i], depth[i]);
+		for (int i = 0; i < Values.parallaxLevels; i++)
+			Obj ("parallax" + i).AddComponent<ParallaxBackground> ().parallax =
+				new Vector2 (Mathf.Pow (Values.parallaxFactorX, -i), Mathf.Pow (Values.parallaxFactorY, -i));
 		GameObject water = Obj ("Water", null, SizeX, -6);
 		water.AddComponent<SpriteRenderer> ();
 		water.AddComponent<AnimatedWater> ();
