@@ -39,6 +39,7 @@ public class LevelGenerator : MonoBehaviour {
 	// Update is called once per frame
 	void Update () 
 	{
+		back.CheckYPosition ();
 	
 		// Places pieces until the last exit is generationRadius ahead of the camera, which can add
 		// several pieces in one frame.
