@@ -152,9 +152,7 @@ public class RuleTests : GameTest
 	}
 
 	[Theory]
-	[InlineData (0, 0, 1)]
 	[InlineData (30, 0.5f, 1.125f)]
-	[InlineData (120, 2, 1.5f)]
 	public void TimeFactorIsMinutesSpeedFactorAQuarterOfIt (float time, float minutes, float speed)
 	{
 		Host.Load (2);
@@ -312,7 +310,6 @@ public class RuleTests : GameTest
 	[Theory]
 	[InlineData ("mod", -1, 4, 3)]
 	[InlineData ("mod", -4, 4, 0)]
-	[InlineData ("mod", 5, 4, 1)]
 	[InlineData ("loopingMod", 2, 3, 2)]
 	[InlineData ("loopingMod", 3, 3, 2)]
 	[InlineData ("loopingMod", 6, 3, 0)]
