@@ -25,7 +25,6 @@ namespace UnityEngine
 			Engine.all.Add(this);
 		}
 
-		public GameObject gameObject => this;
 		public Transform transform => tr;
 		public string tag { get => tagName; set { Engine.Retag(this, tagName, value); tagName = value; } }
 		public bool activeSelf => self;

@@ -357,7 +357,6 @@ namespace UnityEngine
 			Input.Reset();
 			Sim.Reset();
 			Social.Reset();
-			Resources.Reset();
 			SceneManager.Reset();
 			Screen.width = 1920;
 			Screen.height = 1080;

@@ -7,24 +7,22 @@ namespace UnityEngine
 {
 	public enum KeyCode
 	{
-		None, Backspace, Tab, Return, Escape, Space,
-		Alpha0, Alpha1, Alpha2, Alpha3, Alpha4, Alpha5, Alpha6, Alpha7, Alpha8, Alpha9,
+		None, Return, Escape, Space,
 		A, B, C, D, E, F, G, H, I, J, K, L, M, N, O, P, Q, R, S, T, U, V, W, X, Y, Z,
 		UpArrow, DownArrow, RightArrow, LeftArrow
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
+	public enum TouchPhase { Began, Moved, Stationary }
 
 	public struct Touch
 	{
-		public int fingerId;
 		public Vector2 position;
 		public TouchPhase phase;
 	}
 
 	public static class Input
 	{
-		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), last = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+		static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), last = new HashSet<KeyCode>(), down = new HashSet<KeyCode>();
 		static readonly bool[] button = new bool[3], lastButton = new bool[3], buttonDown = new bool[3], buttonUp = new bool[3];
 		static bool touching, touchBegins;
 		static Vector2 touchAt, touchLast;
@@ -33,7 +31,6 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; private set; }
 		public static bool GetKey(KeyCode key) => held.Contains(key);
 		public static bool GetKeyDown(KeyCode key) => down.Contains(key);
-		public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 		public static bool GetMouseButton(int b) => b >= 0 && b < 3 && button[b];
 		public static bool GetMouseButtonDown(int b) => b >= 0 && b < 3 && buttonDown[b];
 		public static bool GetMouseButtonUp(int b) => b >= 0 && b < 3 && buttonUp[b];
@@ -60,9 +57,8 @@ namespace UnityEngine
 		/// <summary>Edges against the previous frame.</summary>
 		internal static void Begin()
 		{
-			down.Clear(); up.Clear();
+			down.Clear();
 			foreach (var k in held) if (!last.Contains(k)) down.Add(k);
-			foreach (var k in last) if (!held.Contains(k)) up.Add(k);
 			last.Clear(); last.UnionWith(held);
 			for (int i = 0; i < 3; i++)
 			{
@@ -82,7 +78,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			held.Clear(); last.Clear(); down.Clear(); up.Clear();
+			held.Clear(); last.Clear(); down.Clear();
 			Array.Clear(button); Array.Clear(lastButton); Array.Clear(buttonDown); Array.Clear(buttonUp);
 			touching = touchBegins = false;
 			current = new Touch[0];
@@ -97,7 +93,6 @@ namespace UnityEngine
 
 		/// <summary>Scaled frame time; 0.02 during a fixed step.</summary>
 		public static float deltaTime => inFixed ? fixedDeltaTime : scaled;
-		public static float unscaledDeltaTime { get; private set; }
 		public static float fixedDeltaTime => 0.02f;
 		public static float time { get; private set; }
 		public static float timeScale { get; set; } = 1;
@@ -105,7 +100,6 @@ namespace UnityEngine
 
 		internal static void Begin(float dt)
 		{
-			unscaledDeltaTime = dt;
 			scaled = dt * timeScale;
 			time += scaled;
 			frameCount++;
@@ -113,7 +107,7 @@ namespace UnityEngine
 
 		internal static void Reset()
 		{
-			scaled = unscaledDeltaTime = time = 0;
+			scaled = time = 0;
 			timeScale = 1;
 			frameCount = 0;
 			inFixed = false;
@@ -136,19 +130,12 @@ namespace UnityEngine
 	public static class Debug
 	{
 		public static void Log(object message) => Console.WriteLine(message);
-		public static void LogWarning(object message) => Console.WriteLine(message);
 		public static void LogError(object message) => Console.WriteLine(message);
 	}
 
 	public static class Resources
 	{
-		static readonly Dictionary<string, Object> items = new Dictionary<string, Object>();
-
-		/// <summary>Host side: registers o under name.</summary>
-		public static void Add(string name, Object o) => items[name] = o;
-		public static Object Load(string path, Type systemTypeInstance) =>
-			items.TryGetValue(path, out var o) && systemTypeInstance.IsInstanceOfType(o) ? o : null;
-		public static T Load<T>(string path) where T : Object => Load(path, typeof(T)) as T;
-		internal static void Reset() => items.Clear();
+		/// <summary>No resources are shipped: nothing is found.</summary>
+		public static Object Load(string path, Type systemTypeInstance) => null;
 	}
 }

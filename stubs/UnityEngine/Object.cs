@@ -26,10 +26,8 @@ namespace UnityEngine
 		public static bool operator !=(Object a, Object b) => !(a == b);
 		public override bool Equals(object o) => o is Object ob ? this == ob : o is null && destroyed;
 		public override int GetHashCode() => id;
-		public override string ToString() => name + " (" + GetType().Name + ")";
 
 		public static Object Instantiate(Object original) => Cloner.Clone(original, null, null);
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) => Cloner.Clone(original, position, rotation);
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
 
@@ -53,13 +51,11 @@ namespace UnityEngine
 
 		public GameObject gameObject => go;
 		public Transform transform => go.tr;
-		public string tag { get => go.tag; set => go.tag = value; }
+		public string tag { get => go.tag; }
 		public override string name { get => go.name; set => go.name = value; }
 
 		public T GetComponent<T>() => go.GetComponent<T>();
-		public T[] GetComponents<T>() => go.GetComponents<T>();
 		public T[] GetComponentsInChildren<T>() => go.GetComponentsInChildren<T>();
-		public T GetComponentInParent<T>() => go.GetComponentInParent<T>();
 		public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
 		public void BroadcastMessage(string methodName, object parameter = null) => go.BroadcastMessage(methodName, parameter);
 

@@ -41,14 +41,12 @@ namespace UnityEngine
 	{
 		public bool enabled = true;
 		public string sortingLayerName = "Default";
-		public int sortingOrder;
 		Material shared;
 		bool own;
 
 		public Material sharedMaterial
 		{
 			get => shared ??= new Material();
-			set { shared = value; own = false; }
 		}
 
 		/// <summary>This renderer's own material: a copy of the shared one, made on first use.</summary>
@@ -59,7 +57,6 @@ namespace UnityEngine
 				if (!own) { shared = new Material(sharedMaterial); own = true; }
 				return shared;
 			}
-			set { shared = value; own = true; }
 		}
 
 		internal override void Copied() => own = false;
@@ -83,10 +80,7 @@ namespace UnityEngine
 
 	public class ParticleSystem : Component
 	{
-		bool playing;
-		public bool isPlaying => playing;
-		public void Play() => playing = true;
-		public void Stop() => playing = false;
+		public void Play() { }
 	}
 
 	public class Material : Object
@@ -103,7 +97,6 @@ namespace UnityEngine
 		}
 
 		public void SetVector(string name, Vector4 value) => vectors[name] = value;
-		public Vector4 GetVector(string name) => vectors.TryGetValue(name, out var v) ? v : default;
 	}
 
 	public class Texture : Object
@@ -136,13 +129,8 @@ namespace UnityEngine
 		Dictionary<string, object> values = new Dictionary<string, object>();
 
 		public void SetInteger(string name, int value) => values[name] = value;
-		public int GetInteger(string name) => values.TryGetValue(name, out var v) && v is int i ? i : 0;
-		public void SetFloat(string name, float value) => values[name] = value;
-		public float GetFloat(string name) => values.TryGetValue(name, out var v) && v is float f ? f : 0;
 		public void SetBool(string name, bool value) => values[name] = value;
-		public bool GetBool(string name) => values.TryGetValue(name, out var v) && v is bool b && b;
 		public void SetTrigger(string name) => values[name] = true;
-		public void ResetTrigger(string name) => values[name] = false;
 
 		internal override void Copied() => values = new Dictionary<string, object>(values);
 	}

@@ -26,8 +26,6 @@ namespace UnityEngine
 			set => lr = p is null ? value : Quaternion.Inverse(p.rotation) * value;
 		}
 
-		public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-
 		/// <summary>The scales of the parents multiplied, rotation left aside.</summary>
 		public Vector3 lossyScale => p is null ? ls : Vector3.Scale(p.lossyScale, ls);
 
@@ -38,8 +36,6 @@ namespace UnityEngine
 		public Transform parent { get => p; set => SetParent(value, true); }
 		public int childCount => kids.Count;
 		public Transform GetChild(int index) => kids[index];
-
-		public void SetParent(Transform parent) => SetParent(parent, true);
 
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{

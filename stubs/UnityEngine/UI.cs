@@ -3,8 +3,6 @@ namespace UnityEngine.UI
 {
 	public class Graphic : Behaviour
 	{
-		public Color color = Color.white;
-
 		/// <summary>The object's RectTransform (its Transform becomes one if it is not yet).</summary>
 		public RectTransform rectTransform => gameObject.UseRect();
 	}
