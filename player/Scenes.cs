@@ -327,7 +327,10 @@ public static class Scenes
 		r.sounds = new AudioMixer ();
 		r.music.SetFloat ("MasterVolume", 0);
 		r.sounds.SetFloat ("MasterVolume", -5);
-		Obj ("BackButton", control).AddComponent<BackButton> ().toDestroy = Obj ("EditorGrid");
+		BackButton bb = Obj ("BackButton", control).AddComponent<BackButton> ();
+		bb.toDestroy = Obj ("EditorGrid");
+		bb.gameObject.AddComponent<Button> ().onClick.AddListener (bb.Back);
+		pause.AddComponent<Button> ().onClick.AddListener (r.TooglePause);
 
 		for (int i = 0; i < Values.parallaxLevels; i++)
 			Obj ("parallax" + i).AddComponent<ParallaxBackground> ().parallax =

@@ -315,6 +315,19 @@ public class JobTests : GameTest
 	}
 
 	[Fact]
+	public void PauseButtonTogglesBackButtonLeavesTheRun ()
+	{
+		Load (3);
+		Run ("click Pause");
+		Assert.Equal (0, Time.timeScale);
+		Run ("click Pause");
+		Assert.Equal (1, Time.timeScale);
+		Run ("click BackButton");
+		Assert.Equal (2, Scene);
+		Clean ();
+	}
+
+	[Fact]
 	public void SignInReportsUnlocksStarsAndSocialButtonShowUIsDesktopLinksStoreResetClears ()
 	{
 		Host.Load (2);

@@ -331,6 +331,10 @@ namespace UnityEngine
 			if (Input.GetMouseButtonUp(0))
 			{
 				MouseSend(dragged, "OnMouseUp");
+				// A UI button is clicked when the button goes up on it.
+				var button = dragged ? dragged.GetComponent<UI.Button>() : null;
+				if (button && button.enabled && dragged.activeInHierarchy)
+					try { button.onClick.Invoke(); } catch (Exception e) { Report(e); }
 				dragged = null;
 			}
 		}
