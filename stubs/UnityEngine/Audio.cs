@@ -20,7 +20,6 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1;
-		public bool loop;
 		/// <summary>Seconds into the clip; advances by Time.deltaTime each frame while playing.</summary>
 		public float time;
 		bool playing, paused;
@@ -50,18 +49,14 @@ namespace UnityEngine
 
 		public void PlayOneShot(AudioClip clip) { }
 
-		/// <summary>A clip that is not looped stops at its end; time then stays at its length.</summary>
+		/// <summary>A clip stops at its end; time then stays at its length.</summary>
 		internal void Advance(float dt)
 		{
 			if (!playing || clip is null) return;
 			time += dt;
 			if (time < clip.length) return;
-			if (loop && clip.length > 0) time %= clip.length;
-			else
-			{
-				time = clip.length;
-				playing = false;
-			}
+			time = clip.length;
+			playing = false;
 		}
 	}
 }

@@ -96,20 +96,17 @@ namespace UnityEngine
 		public static float fixedDeltaTime => 0.02f;
 		public static float time { get; private set; }
 		public static float timeScale { get; set; } = 1;
-		public static int frameCount { get; private set; }
 
 		internal static void Begin(float dt)
 		{
 			scaled = dt * timeScale;
 			time += scaled;
-			frameCount++;
 		}
 
 		internal static void Reset()
 		{
 			scaled = time = 0;
 			timeScale = 1;
-			frameCount = 0;
 			inFixed = false;
 		}
 	}
