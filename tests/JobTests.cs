@@ -322,8 +322,13 @@ public class JobTests : GameTest
 		Assert.Equal (0, Time.timeScale);
 		Run ("click Pause");
 		Assert.Equal (1, Time.timeScale);
-		Run ("click BackButton");
+		UnityEngine.Audio.AudioMixer sounds = Get<Record> ("Record").sounds;
+		Run ("click Pause", "click BackButton");
 		Assert.Equal (2, Scene);
+		Assert.Equal (1, Time.timeScale);
+		Assert.True (sounds.GetFloat ("MasterVolume", out float volume) && volume == -5);
+		Run ("wait 0.1", "press Return", "wait 3.5");
+		Assert.NotEqual (2, Scene);
 		Clean ();
 	}
 

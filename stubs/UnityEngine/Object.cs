@@ -31,6 +31,14 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original) where T : Object => (T)Cloner.Clone(original, null, null);
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object => (T)Cloner.Clone(original, position, rotation);
 
+		/// <summary>The first active scene object's component of type T.</summary>
+		public static T FindObjectOfType<T>() where T : Object
+		{
+			foreach (var g in Engine.all)
+				if (g.scene && !g.destroyed && g.activeInHierarchy && g.GetComponent<T>() is T c) return c;
+			return null;
+		}
+
 		/// <summary>Takes effect at the end of the frame.</summary>
 		public static void Destroy(Object obj) => Engine.DestroyLater(obj);
 		public static void DestroyImmediate(Object obj) => Engine.DestroyNow(obj);
