@@ -31,7 +31,7 @@ public class AnimatedWater : MonoBehaviour {
 		float remasteredGroove = l.GetMusicGroove (Time.deltaTime);
 
 		// The sign term keeps some groove-driven motion whenever any steering is held, even small.
-		float changedDeltaY = Mathf.Sign (controlDeltaY) * remasteredGroove * 0.5f + (remasteredGroove) * controlDeltaY * 0.5f;
+		float changedDeltaY = (controlDeltaY != 0 ? Mathf.Sign (controlDeltaY) : 0) * remasteredGroove * 0.5f + (remasteredGroove) * controlDeltaY * 0.5f;
 		
 		deltaY = Mathf.Lerp (deltaY, changedDeltaY, 
 			Time.deltaTime * 5f);

@@ -40,6 +40,6 @@ public class ButtonAnimator : MonoBehaviour {
 	}
 	
 	void OnMouseDown () {
-		anim.SetTrigger("down");
+		anim.SetBool("down", true);
 	}
 }

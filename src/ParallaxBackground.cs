@@ -28,7 +28,7 @@ public class ParallaxBackground : MonoBehaviour {
 
         // The sign term keeps a half-strength groove swing for any nonzero push, and the product
         // term adds more as the push grows.
-        float newDelta = Mathf.Sign(controlDeltaY) * groove * 0.5f + groove * controlDeltaY * 0.5f;
+        float newDelta = (controlDeltaY != 0 ? Mathf.Sign(controlDeltaY) : 0) * groove * 0.5f + groove * controlDeltaY * 0.5f;
 
         deltaY = Mathf.Lerp(deltaY, newDelta, Time.deltaTime * 5);
 		

@@ -48,8 +48,8 @@ public class ShakeCamera : MonoBehaviour
                 image.sprite = downTexture;
             else image.sprite = neutralTexture;
 
-            // Keeps the hint image at its anchor, as the shake moves the whole object instead.
-            if (image.rectTransform.anchoredPosition != Vector2.zero) image.rectTransform.anchoredPosition = Vector2.zero;
+            // Keeps the hint image at its anchor between shakes; a shake moves the whole object.
+            if (!shake && image.rectTransform.anchoredPosition != Vector2.zero) image.rectTransform.anchoredPosition = Vector2.zero;
         }
     }
 

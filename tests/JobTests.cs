@@ -270,9 +270,15 @@ public class JobTests : GameTest
 	{
 		Run ("mobile " + (mobile ? "on" : "off"));
 		Load (3);
+		Transform hint = Find ("FrontHint").transform;
+		Vector3 rest = hint.position;
 		if (key != "")
 			Run ("key " + key);
 		Assert.True (Until (() => L.GetState () == Logic.GameState.Lost, 9));
+		// the crash shakes the steering hints, then they come back to their place
+		Assert.True (Until (() => hint.position != rest, 2));
+		Run ("wait 0.6");
+		Assert.Equal (rest, hint.position);
 		float t = L.time;
 		Assert.InRange (t, 6.5f, 7.2f);
 		Assert.Equal (t, L.recordTime[0]);

@@ -66,6 +66,7 @@ namespace UnityEngine
 			if (tr is RectTransform r) return r;
 			r = new RectTransform { go = this };
 			tr.MoveTo(r);
+			r.anchor = r.localPosition;
 			comps[comps.IndexOf(tr)] = r;
 			tr.destroyed = true;
 			tr = r;

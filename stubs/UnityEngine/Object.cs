@@ -125,7 +125,7 @@ namespace UnityEngine
 			g.self = src.self;
 			map[src] = g;
 			Transform t = g.tr;
-			if (src.tr is RectTransform rs) { var rt = g.UseRect(); rt.anchoredPosition = rs.anchoredPosition; t = rt; }
+			if (src.tr is RectTransform rs) { var rt = g.UseRect(); rt.anchor = rs.anchor; t = rt; }
 			t.localPosition = src.tr.localPosition;
 			t.localRotation = src.tr.localRotation;
 			t.localScale = src.tr.localScale;

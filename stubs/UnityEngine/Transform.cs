@@ -76,7 +76,13 @@ namespace UnityEngine
 
 	public class RectTransform : Transform
 	{
-		/// <summary>A plain value of its own (no anchors are laid out).</summary>
-		public Vector2 anchoredPosition;
+		/// <summary>No rects are laid out: the anchor is where the object stood when it became a UI
+		/// object, and anchoredPosition is the offset from there, so setting it moves the object.</summary>
+		internal Vector3 anchor;
+		public Vector2 anchoredPosition
+		{
+			get => localPosition - anchor;
+			set => localPosition = new Vector3(anchor.x + value.x, anchor.y + value.y, localPosition.z);
+		}
 	}
 }
