@@ -76,7 +76,7 @@ public class CameraFollow : MonoBehaviour
     private void CheckCameraFactor()
     {
         res = new Vector2Int(Camera.main.pixelWidth, Camera.main.pixelHeight);
-        ratio = (float)res.x / (float)res.y;
+        ratio = (float)res.x / res.y;
         factor = l.GetMode();
         // Each mode step widens the view by a quarter: mode 0 gives factor 1, mode 2 gives 1.5.
         factor *= 0.25f;

@@ -31,7 +31,7 @@ public class CameraMenu : MonoBehaviour {
     private void RecalculateForResolution()
     {
         res = new Vector2Int(Camera.main.pixelWidth, Camera.main.pixelHeight);
-        float ratio = (float)res.x / (float)res.y;
+        float ratio = (float)res.x / res.y;
         minX = Camera.main.orthographicSize * ratio;
         pixelToWorld = minX / (res.x / 2);
         to = new Vector3(minX, 0, transform.position.z);

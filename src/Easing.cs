@@ -21,9 +21,9 @@ public class Easing {
 
 		public static float InOut (float k) {
 			k *= 2f;
-			if (k < 1f) return (float) (0.5f * k * k);
+			if (k < 1f) return 0.5f * k * k;
 			// Second half mirrors the first, e.g. k = 0.75 gives 0.875.
-			return (float)(-0.5f * ((k = k - 1f) * (k - 2f) - 1f));
+			return -0.5f * ((k = k - 1f) * (k - 2f) - 1f);
 		}
 	}
 
@@ -34,13 +34,13 @@ public class Easing {
 		}
 
 		public static float Out (float k) {
-			return (float)(1f + (k = (float)(k - 1f)) * k * k);
+			return 1f + (k = k - 1f) * k * k;
 		}
 
 		public static float InOut (float k) {
 			k *= 2f;
-			if (k < 1f) return (float)(0.5f * k * k * k);
-			return (float)(0.5f * ((k = k - 2f) * k * k + 2f));
+			if (k < 1f) return 0.5f * k * k * k;
+			return 0.5f * ((k = k - 2f) * k * k + 2f);
 		}
 	}
 
@@ -51,13 +51,13 @@ public class Easing {
 		}
 
 		public static float Out (float k) {
-			return (float)(1f - (k = (float)(k - 1f)) * k * k * k);
+			return 1f - (k = k - 1f) * k * k * k;
 		}
 
 		public static float InOut (float k) {
 			k *= 2f;
-			if (k < 1f) return (float)(0.5f * k * k * k * k);
-			return (float)(-0.5f * ((k = k - 2f) * k * k * k - 2f));
+			if (k < 1f) return 0.5f * k * k * k * k;
+			return -0.5f * ((k = k - 2f) * k * k * k - 2f);
 		}
 	}
 
@@ -68,20 +68,20 @@ public class Easing {
 		}
 
 		public static float Out (float k) {
-			return (float)(1f + (k = (float)(k - 1f)) * k * k * k * k);
+			return 1f + (k = k - 1f) * k * k * k * k;
 		}
 
 		public static float InOut (float k) {
 			k *= 2f;
-			if (k < 1f) return (float)(0.5f * k * k * k * k * k);
-			return (float)(0.5f * ((k = k - 2f) * k * k * k * k + 2f));
+			if (k < 1f) return 0.5f * k * k * k * k * k;
+			return 0.5f * ((k = k - 2f) * k * k * k * k + 2f);
 		}
 	}
 
 	public class Sinusoidal
 	{
 		public static float In (float k) {
-			return (float) (1f - Mathf.Cos(k * Mathf.PI / 2f));
+			return 1f - Mathf.Cos(k * Mathf.PI / 2f);
 		}
 
 		public static float Out (float k) {
@@ -89,7 +89,7 @@ public class Easing {
 		}
 
 		public static float InOut (float k) {
-			return (float) (0.5f * (1f - Mathf.Cos(Mathf.PI * k)));
+			return 0.5f * (1f - Mathf.Cos(Mathf.PI * k));
 		}
 	}
 
@@ -97,35 +97,35 @@ public class Easing {
 	{
 		public static float In (float k) {
 			// Exact zero is returned at 0 because 1024 to the power -1 is close to but not 0.
-			return k == 0f ? 0f : (float)(Mathf.Pow(1024, k - 1));
+			return k == 0f ? 0f : Mathf.Pow(1024, k - 1);
 		}
 
 		public static float Out (float k) {
 			// Exact one is returned at 1 for the same reason.
-			return k == 1f ? 1f : (float)(1f - Mathf.Pow(2, -10 * k));
+			return k == 1f ? 1f : 1f - Mathf.Pow(2, -10 * k);
 		}
 
 		public static float InOut (float k) {
 			if (k == 0f) return 0f;
 			if (k == 1f) return 1f;
-			if ((k *= 2f) < 1f) return (float)(0.5f * Mathf.Pow(1024, k - 1));
-			return (float)(0.5f * (-Mathf.Pow(2, -10 * (k - 1)) + 2));
+			if ((k *= 2f) < 1f) return 0.5f * Mathf.Pow(1024, k - 1);
+			return 0.5f * (-Mathf.Pow(2, -10 * (k - 1)) + 2);
 		}
 	}
 
 	public class Circular
 	{
 		public static float In (float k) {
-			return (float)(1f - Mathf.Sqrt(1f - k * k));
+			return 1f - Mathf.Sqrt(1f - k * k);
 		}
 
 		public static float Out (float k) {
-			return (float)(Mathf.Sqrt(1f - (k = (float)(k - 1f)) * k));
+			return Mathf.Sqrt(1f - (k = k - 1f) * k);
 		}
 
 		public static float InOut (float k) {
-			if ((k *= 2f) < 1f) return (float)(-0.5f * (Mathf.Sqrt(1f - k * k) - 1));
-			return (float)(0.5f * (Mathf.Sqrt(1f - (k = (float)(k - 2f)) * k) + 1f));
+			if ((k *= 2f) < 1f) return -0.5f * (Mathf.Sqrt(1f - k * k) - 1);
+			return 0.5f * (Mathf.Sqrt(1f - (k = k - 2f) * k) + 1f);
 		}
 	}
 
@@ -137,20 +137,20 @@ public class Easing {
 			if (k == 1f) return 1f;
 			// Period 0.4 with a 0.1 shift; the 2 to the power 10(k-1) envelope makes it grow
 			// toward the end.
-			return (float)(-Mathf.Pow(2, 10 * (k -= 1)) * Mathf.Sin((k - 0.1f) * (2 * Mathf.PI) / 0.4f));
+			return -Mathf.Pow(2, 10 * (k -= 1)) * Mathf.Sin((k - 0.1f) * (2 * Mathf.PI) / 0.4f);
 		}
 
 		public static float Out (float k)
 		{
 			if (k == 0f) return 0f;
 			if (k == 1f) return 1f;
-			return (float)(Mathf.Pow(2, -10 * k) * Mathf.Sin((k - 0.1f) * (2 * Mathf.PI) / 0.4f) + 1);
+			return Mathf.Pow(2, -10 * k) * Mathf.Sin((k - 0.1f) * (2 * Mathf.PI) / 0.4f) + 1;
 		}
 
 		public static float InOut (float k)
 		{
-			if ((k *= 2) < 1) return (float) (-0.5f * Mathf.Pow(2, 10 * (k -= 1)) * Mathf.Sin ((k - 0.1f) * 2 * Mathf.PI / 0.4f));
-			return (float) (Mathf.Pow(2, -10 * (k -= 1)) * Mathf.Sin ((k - 0.1f) * 2 * Mathf.PI / 0.4f) * 0.5f + 1);
+			if ((k *= 2) < 1) return -0.5f * Mathf.Pow(2, 10 * (k -= 1)) * Mathf.Sin ((k - 0.1f) * 2 * Mathf.PI / 0.4f);
+			return Mathf.Pow(2, -10 * (k -= 1)) * Mathf.Sin ((k - 0.1f) * 2 * Mathf.PI / 0.4f) * 0.5f + 1;
 		}
 	}
 
@@ -170,13 +170,13 @@ public class Easing {
 
 		public static float Out (float k)
 		{
-			return (float)((k = (float)(k - 1f)) * k * ((s + 1f) * k + s) + 1f);
+			return (k = k - 1f) * k * ((s + 1f) * k + s) + 1f;
 		}
 
 		public static float InOut (float k)
 		{
-			if ((k *= 2f) < 1f) return (float)(0.5f * (k * k * (((float)s2 + 1) * k - (float)s2)));
-			return (float)(0.5f * ((k -= 2f) * k * ((s2 + 1) * k + (float)s2) + 2));
+			if ((k *= 2f) < 1f) return 0.5f * (k * k * ((s2 + 1) * k - s2));
+			return 0.5f * ((k -= 2f) * k * ((s2 + 1) * k + s2) + 2);
 		}
 	}
 
@@ -184,27 +184,27 @@ public class Easing {
 	{
 		public static float In (float k)
 		{
-			return (float)(1f - Easing.Bounce.Out(1f - k));
+			return 1f - Easing.Bounce.Out(1f - k);
 		}
 
 		public static float Out (float k)
 		{
 			// Four parabolic arcs, each bounce reaching closer to 1 (0.75, 0.9375, 0.984375).
 			if (k < 1 / 2.75f)
-				return (float)(7.5625f * k * k);
+				return 7.5625f * k * k;
 			else if (k < 2 / 2.75f)
-				return (float)(7.5625f * (k -= 1.5f / 2.75f) * k + 0.75f);
+				return 7.5625f * (k -= 1.5f / 2.75f) * k + 0.75f;
 			else if (k < 2.5 / 2.75f)
-				return (float)(7.5625f * (k -= 2.25f / 2.75f) * k + 0.9375f);
+				return 7.5625f * (k -= 2.25f / 2.75f) * k + 0.9375f;
 			else
-				return (float)(7.5625f * (k -= 2.625f / 2.75f) * k + 0.984375f);
+				return 7.5625f * (k -= 2.625f / 2.75f) * k + 0.984375f;
 		}
 
 		public static float InOut (float k)
 		{
 			// Each half is one of In and Out scaled into half the range.
-			if (k < 0.5f) return (float)(Easing.Bounce.In(k * 2) * 0.5f);
-			return (float)(Easing.Bounce.Out(k * 2 - 1) * 0.5f + 0.5f);
+			if (k < 0.5f) return Easing.Bounce.In(k * 2) * 0.5f;
+			return Easing.Bounce.Out(k * 2 - 1) * 0.5f + 0.5f;
 		}
 	}
 }

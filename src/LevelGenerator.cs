@@ -145,7 +145,7 @@ public class LevelGenerator : MonoBehaviour {
 
 	void GeneratePreset(GameObject preset)
 	{
-		GameObject nextGO = (GameObject)Instantiate (preset, transform.position, transform.rotation);
+		GameObject nextGO = Instantiate (preset, transform.position, transform.rotation);
 		RailPreset nextP = nextGO.GetComponent<RailPreset>();
 
 		nextGO.transform.parent = this.transform;

@@ -52,7 +52,7 @@ public class Movement : MonoBehaviour {
 			if (player != gameObject)
 				otherPlayer = player;
 		
-		l = (Logic)GameObject.FindGameObjectWithTag ("Logic").GetComponent<Logic>();
+		l = GameObject.FindGameObjectWithTag ("Logic").GetComponent<Logic>();
 
 		trail = GetComponent<TrailRenderer> ();
 

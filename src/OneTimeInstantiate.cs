@@ -9,7 +9,7 @@ public class OneTimeInstantiate : MonoBehaviour {
 			// one being made.
 			GameObject found = GameObject.Find (toInstantiate [i].name);
 			if (found == null) {
-				found = (GameObject) Instantiate (toInstantiate [i]);
+				found = Instantiate (toInstantiate [i]);
 				// The name is reset so the "(Clone)" suffix does not defeat the lookup next time.
 				found.name = toInstantiate [i].name;
 			}
