@@ -28,10 +28,10 @@ public class AnimatedWater : MonoBehaviour {
 		controlDeltaY = Mathf.Lerp (controlDeltaY, controlDelta, Time.deltaTime * 5f);
 
 
-		float remasteredGroove = l.GetMusicGroove (Time.deltaTime);
+		float groove = l.GetMusicGroove (Time.deltaTime);
 
 		// The sign term keeps some groove-driven motion whenever any steering is held, even small.
-		float changedDeltaY = (controlDeltaY != 0 ? Mathf.Sign (controlDeltaY) : 0) * remasteredGroove * 0.5f + (remasteredGroove) * controlDeltaY * 0.5f;
+		float changedDeltaY = (controlDeltaY != 0 ? Mathf.Sign (controlDeltaY) : 0) * groove * 0.5f + (groove) * controlDeltaY * 0.5f;
 		
 		deltaY = Mathf.Lerp (deltaY, changedDeltaY, 
 			Time.deltaTime * 5f);

@@ -45,12 +45,11 @@ public class ClickToStart : MonoBehaviour {
 			break;
 
 		case 1:
-			// Despite its name, this counts players that have stopped.
-			int moving = 0;
+			int stopped = 0;
 			for (int i = 0; i < players.Length; ++i) {
-				if (!players[i].moving) ++moving;
+				if (!players[i].moving) ++stopped;
 			}
-			if (moving == 2) {
+			if (stopped == 2) {
 				StartGame();
 				state = 2;
 			}

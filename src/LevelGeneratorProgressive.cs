@@ -18,7 +18,7 @@ public class LevelGeneratorProgressive : MonoBehaviour
 
     BackgroundGenerator back;
 
-	int [,] _w;
+	int [,] worldSizes;
     float maxDifficulty;
     float currentDifficulty;
 
@@ -30,14 +30,14 @@ public class LevelGeneratorProgressive : MonoBehaviour
 		
         back.Init();
 		
-		// _w[world, shape] counts presets by entry shape, used to spread uniform picks across
-		// worlds.
-		_w = new int[presets.world.Length,4];
+		// worldSizes[world, shape] counts presets by entry shape, used to spread uniform picks
+		// across worlds.
+		worldSizes = new int[presets.world.Length,4];
 		for (int i=0;i<presets.world.Length;i++){
-			_w[i,0] = presets.world[i].p1x.Length;
-			_w[i,1] = presets.world[i].p2x.Length;
-			_w[i,2] = presets.world[i].p3x.Length;
-			_w[i,3] = presets.world[i].p3ox.Length;
+			worldSizes[i,0] = presets.world[i].p1x.Length;
+			worldSizes[i,1] = presets.world[i].p2x.Length;
+			worldSizes[i,2] = presets.world[i].p3x.Length;
+			worldSizes[i,3] = presets.world[i].p3ox.Length;
 		}
 	}
 	
@@ -169,48 +169,48 @@ public class LevelGeneratorProgressive : MonoBehaviour
 		switch (ins){
 			case 0:
 				for (int i=0;i<=maxWorld;i++){
-					total += _w[i,0];
+					total += worldSizes[i,0];
 				}
 				random = Random.Range(0,total);
-				if (random < _w[0,0]){
+				if (random < worldSizes[0,0]){
 					return presets.world[0].p1x[random];
-				}else if ((random -= _w[0,0]) < _w[1,0]){
+				}else if ((random -= worldSizes[0,0]) < worldSizes[1,0]){
 					return presets.world[1].p1x[random];
 				}
-				return presets.world[2].p1x[random-_w[1,0]];
+				return presets.world[2].p1x[random-worldSizes[1,0]];
 			case 1:
 				for (int i=0;i<=maxWorld;i++){
-					total += _w[i,1];
+					total += worldSizes[i,1];
 				}
 				random = Random.Range(0,total);
-				if (random < _w[0,1]){
+				if (random < worldSizes[0,1]){
 					return presets.world[0].p2x[random];
-				}else if ((random -= _w[0,1]) < _w[1,1]){
+				}else if ((random -= worldSizes[0,1]) < worldSizes[1,1]){
 					return presets.world[1].p2x[random];
 				}
-				return presets.world[2].p2x[random-_w[1,1]];
+				return presets.world[2].p2x[random-worldSizes[1,1]];
 			case 2:
 				for (int i=0;i<=maxWorld;i++){
-					total += _w[i,2];
+					total += worldSizes[i,2];
 				}
 				random = Random.Range(0,total);
-				if (random < _w[0,2]){
+				if (random < worldSizes[0,2]){
 					return presets.world[0].p3x[random];
-				}else if ((random -= _w[0,2]) < _w[1,2]){
+				}else if ((random -= worldSizes[0,2]) < worldSizes[1,2]){
 					return presets.world[1].p3x[random];
 				}
-				return presets.world[2].p3x[random-_w[1,2]];
+				return presets.world[2].p3x[random-worldSizes[1,2]];
 			case 3:
 				for (int i=0;i<=maxWorld;i++){
-					total += _w[i,3];
+					total += worldSizes[i,3];
 				}
 				random = Random.Range(0,total);
-				if (random < _w[0,3]){
+				if (random < worldSizes[0,3]){
 					return presets.world[0].p3ox[random];
-				}else if ((random -= _w[0,3]) < _w[1,3]){
+				}else if ((random -= worldSizes[0,3]) < worldSizes[1,3]){
 					return presets.world[1].p3ox[random];
 				}
-				return presets.world[2].p3ox[random-_w[1,3]];
+				return presets.world[2].p3ox[random-worldSizes[1,3]];
 			default:
 				return null;
 		}
