@@ -83,8 +83,7 @@ public class CameraFollow : MonoBehaviour
         factor += 1;
 
         float targetWidth = (camScale.x * factor);
-        float twp = targetWidth * 100;
-        float realWidth = twp / (100 - wantedLeftPercentage);
+        float realWidth = targetWidth * 100 / (100 - wantedLeftPercentage);
         float targetHeight = realWidth / ratio;
         margin = realWidth * wantedLeftPercentage / 100;
 

@@ -42,13 +42,6 @@ public class IntroComic : MonoBehaviour
         i = 0;
         SetDialog(true);
 
-        float totTime = 0;
-        // This i hides the field i; the loop only sums the times.
-        for (int i = 0; i < dialogs.Length; i++)
-        {
-            totTime += dialogs[i].time;
-        }
-
         music = Camera.main.GetComponent<MusicHolder>().music;
         music.Play();
 
