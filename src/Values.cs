@@ -17,8 +17,5 @@ public class Values : MonoBehaviour {
 	public static int parallaxLevels = 4;
 
 	public static Vector3 backgroundScale = new Vector3(2.25f, 1.8125f, 1f);
-	/// <summary>
-	/// Each component must stay the reciprocal of backgroundScale.
-	/// </summary>
-	public static Vector3 inverseBackgroundScale = new Vector3(1/2.25f, 1/1.8125f, 1f);
+	public static Vector3 inverseBackgroundScale = new Vector3(1/backgroundScale.x, 1/backgroundScale.y, 1f);
 }
