@@ -237,8 +237,7 @@ public class BackgroundGenerator : MonoBehaviour
 	/// index values of that sprite (in 2D grid) and the level limits
     private void AssignSprite(int i, int j, Vector2 lastLimits, Vector2 levelLimits, Vector2 nextLimits)
     {
-		GameObject go = bg.currentBackground[i, j, 0];
-		Vector3 r = go.transform.localPosition;
+		Vector3 r = bg.currentBackground[i, j, 0].transform.localPosition;
 
 		float rand = Random.Range (0.0f, 1.0f);
 		// Height of the tile relative to the current piece's base, rounded to whole tiles.
